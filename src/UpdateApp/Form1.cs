@@ -179,11 +179,11 @@ namespace UpdateApp
                 {
                     Form1 AppForm = Param as Form1;
                     DeviceCom.UpdateAppParam(AppForm);
-                    // StatusSuccess advances to the next state. Any status other than
-                    // StatusSuccess or StatusInProgress ends the state. StatusInProgress repeats
+                    // StatusOk advances to the next state. Any status other than
+                    // StatusOk or StatusInProgress ends the state. StatusInProgress repeats
                     // the same state on the next pass.
                     status = DeviceCom.Execute();
-                    if(ComunicationClass.FunctionStatus.StatusSuccess == status)
+                    if(ComunicationClass.FunctionStatus.StatusOk == status)
                     {
                         DeviceCom.NextState();
                     }
@@ -480,7 +480,7 @@ namespace UpdateApp
                                 // The frame is decoded from a copy, so the queue is untouched
                                 // until the frame's full length is known to be present.
                                 TempFrame.BytesToFrame(temp);
-                                UInt32 CrcCode = UartComFrame.Crc32ForLars2(0xFFFFFFFF, TempFrame.Payload, TempFrame.Length);
+                                UInt32 CrcCode = UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, TempFrame.Payload, TempFrame.Length);
                                 // This is the number of bytes the frame occupies in the queue. For
                                 // example, a Length of 20 gives 20 + 7 + 4 = 31 bytes.
                                 int ByteLen = TempFrame.Length + 7 + 4;
