@@ -547,6 +547,28 @@ namespace UpdateApp
                             CurrentSerialPort.WriteTimeout = 100;
                             CurrentSerialPort.DataReceived += new SerialDataReceivedEventHandler(this.UartReceiveData);
                             CurrentSerialPort.Open();
+                            // Mono never raises DataReceived, so there the port is polled while it
+                            // stays open; an error from the closed port ends the polling.
+                            if (Type.GetType("Mono.Runtime") != null)
+                            {
+                                new Thread(() =>
+                                {
+                                    try
+                                    {
+                                        while (CurrentSerialPort.IsOpen)
+                                        {
+                                            if (CurrentSerialPort.BytesToRead > 0)
+                                            {
+                                                UartReceiveData(CurrentSerialPort, null);
+                                            }
+                                            Thread.Sleep(1);
+                                        }
+                                    }
+                                    catch
+                                    {
+                                    }
+                                }) { IsBackground = true }.Start();
+                            }
                             MessageInfo.SendMessage(this, MessageInfo.MessageType.SystemMessage, "Connection with " + CurrentSerialPort.PortName + " was established");
                             ChangeConnectButtonStatus(ComPortStatus.Connected);
                             // The worker thread is started at most once, on the first successful
