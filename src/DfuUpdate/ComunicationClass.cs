@@ -353,7 +353,7 @@ namespace DfuUpdate
             {
                 // Send errors are reported here but ignored by the update loop; the missing ack
                 // then leads to a resend.
-                MessageInfo.SendMessage(this, MessageInfo.MessageType.SystemMessage, "Error in Frame sending");
+                MessageInfo.SendMessage(AppParam, MessageInfo.MessageType.SystemMessage, "Error in Frame sending");
                 return FunctionStatus.StatusUpdateError;
 
             }

@@ -659,9 +659,11 @@ namespace UpdateApp
                             // The ID must parse as 0 to 65535. Text that isn't a number, or is out
                             // of range, leaves the update not started.
                             CurrentUpdatedId = UInt16.Parse(UpdateIdTextBox.Text);
+                            // The state is set before the flag: the worker, seeing the flag in
+                            // AT service, moves on to Init by itself, and must not skip it.
+                            DeviceCom.InitState();
                             UpdateInProgress = true;
                             buttonUpdate.BackColor = Color.Green;
-                            DeviceCom.InitState();
                         }
                         catch
                         {
