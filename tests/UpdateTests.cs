@@ -52,23 +52,35 @@ namespace UpdateApp.Tests
         }
 
         [Fact]
-        public void UpdatesTheLocalDevice()
-        {
-            var Image = Update(1000, "0");
-            foreach (var Line in new[] { "Local device update", "Send 0 block", "Send 1 block", "Send 2 block", "Send 3 block", "Send 4 block", "Wait for device restart", "Wait for device info" })
-            {
-                Assert.Contains(Line, F.Log);
-            }
-            Assert.Equal(Image, File.ReadAllBytes(FormFixture.DeviceImage));
-            Assert.Equal(SystemColors.Control, F.Ui(() => F.Get<Button>("buttonUpdate").BackColor));
-        }
-
-        [Fact]
-        public void UpdatesARemoteDevice()
+        public void UpdatesARemoteThenTheLocalDeviceOnItsOwnAnswers()
         {
             var Image = Update(300, "5");
             Assert.Contains("Remote device update", F.Log);
             Assert.Equal(Image, File.ReadAllBytes(FormFixture.DeviceImage));
+
+            // Answers to hand-sent commands, and what the finished update left, must not carry
+            // into the next update: a picked VER, SETDFUMODE=7, then an own command.
+            F.ClearLog();
+            foreach (var (Index, Text, Answer) in new[] { (0, "", "RX: STOP"), (1, "", "RX: MODE:DFU"), (-1, "AT+PING", "RX: OK") })
+            {
+                F.SetText("txNewCommand", Text);
+                F.Ui(() => F.Get<ListBox>("AtListBox").SelectedIndex = Index);
+                F.SetText("ParamField1", "7");
+                F.Click("button1_Click_2");
+                F.WaitFor(Answer);
+            }
+
+            Image = Update(1000, "0");
+            var Log = F.Log;
+            foreach (var Line in new[] { "Local device update", "TX: AT+SETDFUMODE=0", "Send 0 block", "Send 1 block", "Send 2 block", "Send 3 block", "Send 4 block", "Wait for device restart", "Wait for device info" })
+            {
+                Assert.Contains(Line, Log);
+            }
+            int ModeDfu = Log.IndexOf("RX: MODE:DFU");
+            Assert.True(Log.IndexOf("TX: AT+SETDFUMODE=0") < ModeDfu && ModeDfu < Log.IndexOf("Send 0 block"), Log);
+            Assert.DoesNotContain("Exceed max time for answer", Log);
+            Assert.Equal(Image, File.ReadAllBytes(FormFixture.DeviceImage));
+            Assert.Equal(SystemColors.Control, F.Ui(() => F.Get<Button>("buttonUpdate").BackColor));
         }
 
         [Fact]
@@ -90,17 +102,23 @@ namespace UpdateApp.Tests
         public void EndsAnUpdateWhenTheDeviceGoesAfterModeDfu()
         {
             // The stand-in is held, and its answers to AT+VER? and AT+SETDFUMODE are written in
-            // its place; once block 0 is out, the stand-in and its line go away.
+            // its place once each command is out; once block 0 is out, the stand-in and its line
+            // go away.
             F.Connect();
             FormFixture.Shell("kill -STOP $(cut -d' ' -f2 /tmp/device.pids)");
-            using (var End = new FileStream("/tmp/device-end", FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
-            {
-                var Answers = Encoding.ASCII.GetBytes("STOP\r\nMODE:DFU\r\n");
-                End.Write(Answers, 0, Answers.Length);
-            }
             try
             {
-                StartUpdate(WriteFile(new byte[1000]), "0");
+                using (var End = new FileStream("/tmp/device-end", FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    StartUpdate(WriteFile(new byte[1000]), "0");
+                    foreach (var (Command, Answer) in new[] { ("AT+VER?", "STOP"), ("AT+SETDFUMODE=0", "MODE:DFU") })
+                    {
+                        F.WaitFor("TX: " + Command);
+                        var Bytes = Encoding.ASCII.GetBytes(Answer + "\r\n");
+                        End.Write(Bytes, 0, Bytes.Length);
+                        End.Flush();
+                    }
+                }
                 F.WaitFor("Send 0 block");
                 FormFixture.Shell("kill -9 $(cat /tmp/device.pids)");
                 F.WaitFor("Update finished", 30000);
@@ -120,6 +138,10 @@ namespace UpdateApp.Tests
             Assert.Equal(0xDF8A8A2Bu, UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, new byte[] { 0x78, 0x56, 0x34, 0x12 }, 4));
             var Padded = new byte[] { 1, 2, 3, 4, 5, 6, 0, 0 };
             Assert.Equal(UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, Padded, 8), UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, Padded.Take(6).ToArray(), 6));
+            foreach (var Short in new[] { new byte[] { 9 }, new byte[] { 9, 8 } })
+            {
+                Assert.Equal(UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, Short.Concat(new byte[4 - Short.Length]).ToArray(), 4), UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, Short, (uint)Short.Length));
+            }
         }
 
         [Fact]

@@ -295,6 +295,8 @@ namespace DfuUpdate
                     // A fresh frame builder for each update, so no frame state carries over from
                     // an earlier run.
                     UartDfuFrame = new UartComFrame();
+                    CurrentDirection = DfuDirection.DfuDirectionTransmit;
+                    AppParam.ClearAtList();
                     FilePath = AppParam.GetFilePath();
                     return FunctionStatus.StatusOk;
                 }

@@ -91,13 +91,13 @@ namespace UartFrame
             for (uint i = 0; i < DataLength;)
             {
                 Tmp = 0;
-                // DataLength - 3 wraps as uint when DataLength < 3, but the later branches still
-                // catch the short tail.
-                if (i < DataLength - 3)
+                // Written as i + n < DataLength, so that no subtraction wraps as uint when
+                // DataLength < 3.
+                if (i + 3 < DataLength)
                 {
                     Tmp = (uint)((Data[i + 3] * 256 * 256 * 256) + (Data[i + 2] * 256 * 256) + Data[i + 1] * 256 + Data[i]);
                 }
-                else if (i < DataLength - 2)
+                else if (i + 2 < DataLength)
                 {
                     Tmp = (uint)((Data[i + 2] * 256 * 256) + (Data[i + 1] * 256) + Data[i]);
                 }
