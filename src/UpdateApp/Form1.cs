@@ -625,7 +625,7 @@ namespace UpdateApp
             OpenFileDialog openFileDialog1 = new OpenFileDialog();
             {
                 openFileDialog1.InitialDirectory = "c:\\";
-                openFileDialog1.Filter = "Binary file (*.bin)|";
+                openFileDialog1.Filter = "Binary file (*.bin)|*.bin";
                 openFileDialog1.FilterIndex = 2;
                 openFileDialog1.RestoreDirectory = true;
 
