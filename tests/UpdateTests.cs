@@ -19,11 +19,11 @@ namespace UpdateApp.Tests
             F = Fixture;
         }
 
-        // An ack as the device stand-in sends it: its CRC high byte first.
+        // An ack as the device stand-in sends it: its CRC low byte first.
         private static byte[] Ack(ushort Index)
         {
             uint Crc = UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, new byte[] { 0xDD, 0, 0, 0 }, 1);
-            return new byte[] { 0xDF, 0xFB, 0x02, 0, 1, (byte)(Index >> 8), (byte)Index, 0xDD, (byte)(Crc >> 24), (byte)(Crc >> 16), (byte)(Crc >> 8), (byte)Crc };
+            return new byte[] { 0xDF, 0xFB, 0x02, 0, 1, (byte)(Index >> 8), (byte)Index, 0xDD, (byte)Crc, (byte)(Crc >> 8), (byte)(Crc >> 16), (byte)(Crc >> 24) };
         }
 
         private void StartUpdate(string FilePath, string Id)

@@ -43,9 +43,8 @@ namespace UartFrame
             Length = (ushort)((Bytes[3] << 8) | (Bytes[4] << 0));
             BlockIndex = (ushort)((Bytes[5] << 8) | (Bytes[6] << 0));
             Array.Copy(Bytes, 7, Payload, 0, Length);
-            // This reads the CRC big-endian, the opposite byte order to FrametoBytes, so a frame
-            // passed through both ends up with its CRC bytes reversed.
-            Crc = (uint)(Bytes[Length + 7] << 24 | Bytes[Length + 1 + 7] << 16 | Bytes[Length + 2 + 7] << 8 | Bytes[Length + 3 + 7]);
+            // The CRC is read little-endian, the byte order that FrametoBytes writes.
+            Crc = (uint)(Bytes[Length + 7] | Bytes[Length + 1 + 7] << 8 | Bytes[Length + 2 + 7] << 16 | Bytes[Length + 3 + 7] << 24);
         }
     }
 }

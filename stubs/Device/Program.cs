@@ -106,7 +106,7 @@ namespace Device
             uint AckCrc = Crc(new byte[] { 0xDD }, 1);
             for (int i = 0; i < 4; i++)
             {
-                Ack[8 + i] = (byte)(AckCrc >> (24 - 8 * i));
+                Ack[8 + i] = (byte)(AckCrc >> (8 * i));
             }
             Port.Write(Ack, 0, Ack.Length);
             Port.Flush();
