@@ -95,6 +95,7 @@ namespace UpdateApp.Tests
 
             StartUpdate("/nonexistent/firmware.bin", "0");
             F.WaitFor("Update finished");
+            Assert.Contains("Error in file reading", F.Log);
             Assert.DoesNotContain("Send 0 block", F.Log);
         }
 

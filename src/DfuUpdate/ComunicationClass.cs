@@ -333,6 +333,7 @@ namespace DfuUpdate
             }
             catch
             {
+                MessageInfo.SendMessage(AppParam, MessageInfo.MessageType.SystemMessage, "Error in file reading");
                 return FunctionStatus.StatusFileError;
             }
             return FunctionStatus.StatusOk;
