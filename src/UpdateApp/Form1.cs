@@ -626,7 +626,7 @@ namespace UpdateApp
             {
                 openFileDialog1.InitialDirectory = "c:\\";
                 openFileDialog1.Filter = "Binary file (*.bin)|*.bin";
-                openFileDialog1.FilterIndex = 2;
+                openFileDialog1.FilterIndex = 1;
                 openFileDialog1.RestoreDirectory = true;
 
                 if (openFileDialog1.ShowDialog() == DialogResult.OK)
