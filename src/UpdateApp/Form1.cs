@@ -191,6 +191,9 @@ namespace UpdateApp
                     {
                         DeviceCom.EndState();
                     }
+                    // Each pass yields the core; under Mono an abort from Form1_FormClosing that
+                    // arrives mid-pass is taken only at a call such as Sleep.
+                    Thread.Sleep(1);
                 }
             }
         }
