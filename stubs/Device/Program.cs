@@ -104,10 +104,7 @@ namespace Device
             }
             byte[] Ack = { 0xDF, 0xFB, 0x02, 0x00, 0x01, (byte)(Index >> 8), (byte)Index, 0xDD, 0, 0, 0, 0 };
             uint AckCrc = Crc(new byte[] { 0xDD }, 1);
-            for (int i = 0; i < 4; i++)
-            {
-                Ack[8 + i] = (byte)(AckCrc >> (8 * i));
-            }
+            BitConverter.GetBytes(AckCrc).CopyTo(Ack, 8);
             Port.Write(Ack, 0, Ack.Length);
             Port.Flush();
             if (Function == 0x01 && Index * 256 == Image.Length)
