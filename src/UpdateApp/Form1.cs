@@ -352,7 +352,7 @@ namespace UpdateApp
          * @brief Replace device communication object
          * @param m Communication object
          */
-        public void Upt(ComunicationClass m)
+        public void UpdateDeviceCom(ComunicationClass m)
         {
             // The swap runs on the UI thread through TxBxLog.Invoke, and the calling thread blocks
             // until it is done.
@@ -643,9 +643,9 @@ namespace UpdateApp
 
         private void button3_Click(object sender, EventArgs e)
         {
-            Boolean UpdateSucces = false;
+            Boolean UpdateRunning = false;
             Boolean UartConnected = false;
-            GetConnectionVariables(ref UartConnected, ref UpdateSucces);
+            GetConnectionVariables(ref UartConnected, ref UpdateRunning);
             try
             {
                 filePath = txBxFile.Text;
