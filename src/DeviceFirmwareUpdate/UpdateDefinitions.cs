@@ -273,7 +273,6 @@ namespace DeviceFirmwareUpdate
             // GetManifestResourceStream returns null for an unknown name, and the StreamReader
             // constructor then throws ArgumentNullException.
             using (Stream Strm = Asm.GetManifestResourceStream(FileName))
-            using (StreamReader outputFile = new StreamReader(Strm))
             {
                 using (TextReader reader = new StreamReader(Strm))
                 {

@@ -112,8 +112,7 @@ namespace DfuUpdate
             {
                 // Turns the literal escape text "\r\n" in the XML descriptions into real line
                 // breaks.
-                string Buff = Tmp.CommandList[i].Description.Replace(@"\r\n", "\r\n");
-                Tmp.CommandList[i].Description = Buff;
+                Tmp.CommandList[i].Description = Tmp.CommandList[i].Description.Replace(@"\r\n", "\r\n");
                 AtCommands.Add(Tmp.CommandList[i]);
             }
 

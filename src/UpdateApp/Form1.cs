@@ -244,7 +244,6 @@ namespace UpdateApp
         private Boolean IsPortStillExisted(string PortName)
         {
             string[] PortArray = SerialPort.GetPortNames();
-            Boolean Found = false;
             for (int i = 0; i < PortArray.Length; i++)
             {
                 if (PortArray[i] == PortName)
@@ -252,7 +251,7 @@ namespace UpdateApp
                     return true;
                 }
             }
-            return Found;
+            return false;
         }
         /**
          * @brief Check is port in list
@@ -263,7 +262,6 @@ namespace UpdateApp
         {
             String[] NewPortArray = new String[ListComPort.Items.Count];
             ListComPort.Items.CopyTo(NewPortArray, 0);
-            Boolean Found = false;
             for (int i = 0; i < NewPortArray.Length; i++)
             {
                 if (NewPortArray[i] == PortName)
@@ -271,7 +269,7 @@ namespace UpdateApp
                     return true;
                 }
             }
-            return Found;
+            return false;
         }
         /**
          * @brief Add new port to list
@@ -768,8 +766,7 @@ namespace UpdateApp
                     {
                         // The value must fit 0 to 255. It is returned re-formatted, so "007"
                         // becomes "7".
-                        String Byte1 = Byte.Parse(TempStr).ToString();
-                        return Byte1;
+                        return Byte.Parse(TempStr).ToString();
                     }
                     catch
                     {
@@ -780,8 +777,7 @@ namespace UpdateApp
                     {
                         // Any Int32 is accepted, negatives included, and it is returned
                         // re-formatted.
-                        String Byte4 = Int32.Parse(TempStr).ToString();
-                        return Byte4;
+                        return Int32.Parse(TempStr).ToString();
                     }
                     catch
                     {
@@ -946,7 +942,7 @@ namespace UpdateApp
                         // without the "AT+" prefix.
                         if(txNewCommand.Text != "")
                         {
-                            DeviceCom.AddNewAtCommandToSend(txNewCommand.Text.ToString());
+                            DeviceCom.AddNewAtCommandToSend(txNewCommand.Text);
                             txNewCommand.Text = "";
                         }
                         else
