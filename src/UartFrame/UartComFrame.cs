@@ -105,7 +105,7 @@ namespace UartFrame
                 {
                     Tmp = (uint)((Data[i + 1] * 256) + (Data[i]));
                 }
-                else if (i < DataLength - 0)
+                else if (i < DataLength)
                 {
                     Tmp = Data[i];
                 }
@@ -122,7 +122,6 @@ namespace UartFrame
                     }
                 }
                 i = i + 4;
-                Tmp = 0;
             }
             return PreviousCrc;
         }

@@ -468,14 +468,14 @@ namespace UpdateApp
                         MessageInfo.SendMessage(this, MessageInfo.MessageType.DebugMessage, "<AnalyzeData> New frame received");
                         // No frame is attempted until at least 12 bytes are queued. Fewer bytes
                         // wait for the next receive event.
-                        while (i >= 12)
+                        while (i >= UartComFrame.MinDfuFrame)
                         {
                             byte[] temp = new byte[i + 100];
                             UartData.CopyTo(temp, 0);
                             var StartMarker = UartData.ElementAt(0);
                             // The first two queued bytes are read high byte first and must form
                             // 0xDFFB to mark a frame start.
-                            if (((ushort)((ushort)StartMarker << 8) | UartData.ElementAt(1)) == 0xDFFB)
+                            if (((StartMarker << 8) | UartData.ElementAt(1)) == UartComFrame.DfuStartFrame)
                             {
                                 Frame TempFrame = new Frame();
                                 // The frame is decoded from a copy, so the queue is untouched
@@ -484,7 +484,7 @@ namespace UpdateApp
                                 UInt32 CrcCode = UartComFrame.Crc32ForTalravio2(0xFFFFFFFF, TempFrame.Payload, TempFrame.Length);
                                 // This is the number of bytes the frame occupies in the queue. For
                                 // example, a Length of 20 gives 20 + 7 + 4 = 31 bytes.
-                                int ByteLen = TempFrame.Length + 7 + 4;
+                                int ByteLen = TempFrame.Length + UartComFrame.DfuHeaderSize + UartComFrame.DfuCrcSize;
                                 // A frame whose bytes have not all arrived is left in the queue.
                                 // Parsing stops until more data comes in.
                                 if (i >= ByteLen)
